@@ -172,6 +172,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
 
         protected void ShowMessage(string message)
         {
+            MessageBox.Show(message);
         }
     }
 }
