@@ -21,7 +21,8 @@ namespace Calravo.CrystalViewer.Tests
             string[] files = Directory.GetFiles(Personal, name + "_*");
             try
             {
-                return (message, files.Single(), File.ReadAllText(files.Single()));
+                string file = files.Single();
+                return (message, file, File.ReadAllText(file));
             }
             finally
             {
@@ -50,7 +51,7 @@ namespace Calravo.CrystalViewer.Tests
             viewer.ReportTitle = "Q4";
             viewer.ReportComments = "Draft";
 
-            var exported = Export(viewer, Host.Report(Host.ReportFolder(Host.SalesReport), "Sales.rpt", "West", "2026"), name);
+            var exported = Export(viewer, Host.Report(Host.ReportFolder(), "Sales.rpt", "West", "2026"), name);
 
             Assert.Matches($@"^{name}_\d{{14}}\.{extension}$", Path.GetFileName(exported.File));
             Assert.Equal(exported.File, exported.Message.Replace('\\', '/'));
@@ -67,7 +68,7 @@ namespace Calravo.CrystalViewer.Tests
         public void ExportWithoutNameOrLogOnUsesTheReportNameAndLocalServer()
         {
             string name = "Report" + Guid.NewGuid().ToString("N");
-            string folder = Host.ReportFolder(Host.SalesReport);
+            string folder = Host.ReportFolder();
             File.Copy(folder + "Sales.rpt", folder + name + ".rpt");
 
             var exported = Export(Viewer("CSV", null), Host.Report(folder, name + ".rpt"), name);
@@ -81,7 +82,7 @@ namespace Calravo.CrystalViewer.Tests
         {
             string name = "Export" + Guid.NewGuid().ToString("N");
 
-            var exported = Export(Viewer("PDF", name), Host.Report(Host.ReportFolder(Host.SalesReport), "Sales.rpt", "North/West", "\"20\\26\"", "Extra"), name);
+            var exported = Export(Viewer("PDF", name), Host.Report(Host.ReportFolder(), "Sales.rpt", "North/West", "\"20\\26\"", "Extra"), name);
 
             Assert.Contains("Parameter Region: North-West", exported.Content);
             Assert.Contains("Parameter Year: -20-26-", exported.Content);
@@ -96,7 +97,7 @@ namespace Calravo.CrystalViewer.Tests
             string message = null;
 
             Record.Exception(() => Host.CloseWindows(
-                () => viewer.Export(Host.Report(Host.ReportFolder(Host.SalesReport), "Missing.rpt")),
+                () => viewer.Export(Host.Report(Host.ReportFolder(), "Missing.rpt")),
                 form => message = message ?? Host.MessageText(form)));
 
             Assert.Contains("Missing.rpt", message);

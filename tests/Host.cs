@@ -17,7 +17,7 @@ namespace Calravo.CrystalViewer.Tests
     /// </summary>
     static class Host
     {
-        public static readonly string[] SalesReport =
+        private static readonly string[] SalesReport =
         {
             "Parameter Region",
             "Parameter Year",
@@ -33,11 +33,11 @@ namespace Calravo.CrystalViewer.Tests
         }
 
         /// <summary>A new folder holding Sales.rpt, ending in a separator as FilePath must.</summary>
-        public static string ReportFolder(params string[] lines)
+        public static string ReportFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(folder);
-            File.WriteAllLines(folder + "Sales.rpt", lines);
+            File.WriteAllLines(folder + "Sales.rpt", SalesReport);
             return folder;
         }
 

@@ -24,7 +24,7 @@ namespace Calravo.CrystalViewer.Tests
         [Fact]
         public void OpenReportShowsTheReportWithParametersAndLogOn()
         {
-            string folder = Host.ReportFolder(Host.SalesReport);
+            string folder = Host.ReportFolder();
             ICrystalReportViewer viewer = Host.CreateViewer();
             viewer.SetLogOnInfo("db1", "Live", "clerk", "secret");
             viewer.ReportTitle = "Q4";
@@ -55,7 +55,7 @@ namespace Calravo.CrystalViewer.Tests
         [Fact]
         public void CustomReportIsLoadedBeforeTheOriginal()
         {
-            string folder = Host.ReportFolder(Host.SalesReport);
+            string folder = Host.ReportFolder();
             Directory.CreateDirectory(folder + "Custom");
             File.WriteAllLines(folder + "Custom/Sales.rpt", new[] { "Table Custom Custom Sales" });
 
@@ -75,7 +75,7 @@ namespace Calravo.CrystalViewer.Tests
             viewer.SetLogOnInfo("db1", "Live", "clerk", "secret");
             viewer.UseDefaultDatabase(useDefault);
 
-            string page = Host.Page(Open(viewer, Host.Report(Host.ReportFolder(Host.SalesReport), "Sales.rpt")));
+            string page = Host.Page(Open(viewer, Host.Report(Host.ReportFolder(), "Sales.rpt")));
 
             Assert.Contains($"Table Orders: server=db1 database={mainDatabase} user=clerk location={mainDatabase}.dbo.Orders", page);
             Assert.Contains($"Table SalesByRegion: server=db1 database={mainDatabase} user=clerk location={mainDatabase}.dbo.GetSalesByRegion;1", page);
@@ -90,7 +90,7 @@ namespace Calravo.CrystalViewer.Tests
             viewer.ShowReportVersionSelection(true);
             string[] written = new string[2];
 
-            Host.CloseWindows(() => viewer.OpenReport(Host.Report(Host.ReportFolder(Host.SalesReport), "Sales.rpt")), form =>
+            Host.CloseWindows(() => viewer.OpenReport(Host.Report(Host.ReportFolder(), "Sales.rpt")), form =>
             {
                 Assert.False(Host.ReportViewer(form).ShowExportButton);
                 CheckBox useOldViewer = form.Controls.OfType<CheckBox>().Single();
@@ -114,7 +114,7 @@ namespace Calravo.CrystalViewer.Tests
         [Fact]
         public void ExportWithAnUnknownTypeOpensTheViewer()
         {
-            string folder = Host.ReportFolder(Host.SalesReport);
+            string folder = Host.ReportFolder();
             ICrystalReportViewer viewer = Host.CreateViewer();
             viewer.ExportFileType = "pdf";
 
@@ -127,7 +127,7 @@ namespace Calravo.CrystalViewer.Tests
         [Fact]
         public void MissingReportShowsTheErrorAndLeavesTheViewerEmpty()
         {
-            string folder = Host.ReportFolder(Host.SalesReport);
+            string folder = Host.ReportFolder();
             string message = null, page = null, caption = null;
 
             Host.CloseWindows(() => Host.CreateViewer().OpenReport(Host.Report(folder, "Missing.rpt")), form =>
