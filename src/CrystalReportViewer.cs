@@ -134,7 +134,7 @@ namespace Calravo.CrystalViewer
                 .SetExportedFileName(_exportFileName)
                 .InitializeReportData(param, _dbModel);
 
-            exporter.Export();
+            if (exporter != null) exporter.Export();
         }
 
         private void ExportToXLS(ParameterModel param)
@@ -144,7 +144,7 @@ namespace Calravo.CrystalViewer
                 .SetExportedFileName(_exportFileName)
                 .InitializeReportData(param, _dbModel);
 
-            exporter.Export();        
+            if (exporter != null) exporter.Export();        
         }
 
         private void ExportToDOC(ParameterModel param)
@@ -154,7 +154,7 @@ namespace Calravo.CrystalViewer
                 .SetExportedFileName(_exportFileName)
                 .InitializeReportData(param, _dbModel);
 
-            exporter.Export();            
+            if (exporter != null) exporter.Export();            
         }
 
         private void ExportToCSV(ParameterModel param)
@@ -164,7 +164,7 @@ namespace Calravo.CrystalViewer
                 .SetExportedFileName(_exportFileName)
                 .InitializeReportData(param, _dbModel);
 
-            exporter.Export();
+            if (exporter != null) exporter.Export();
         }
 
         public void OpenReport(ParameterModel param)

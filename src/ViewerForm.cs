@@ -149,8 +149,8 @@ namespace Calravo.CrystalViewer
                         System.Text.StringBuilder sb = new System.Text.StringBuilder();  
                         sb.Append(val);
                         // Backslashes, double quotes and slashes become hyphens, so "A/B" is
-                        // passed as "A-B".
-                        string parameterValue = sb.ToString().Replace("\\", "-").Replace("\"", "-").Replace("/", "-").Replace("//", " - ");
+                        // passed as "A-B", and a double slash is spaced, so "A//B" is "A - B".
+                        string parameterValue = sb.ToString().Replace("\\", "-").Replace("\"", "-").Replace("//", " - ").Replace("/", "-");
                         debugText = intParameterCount + parameterValue;
                         if (intParameterCount > intMaximum)
                         { break; }
@@ -164,12 +164,12 @@ namespace Calravo.CrystalViewer
                 ConnectionInfo connectionInfo = new ConnectionInfo();
 
                 // handle not found for datasource and user id for report with server
-                connectionInfo.ServerName = _dbInfo.Server ?? "(local)";
+                connectionInfo.ServerName = DBInfo.Server ?? "(local)";
                 // Unset log-on values fall back to the local server, user "sa", and an empty
                 // database and password.
-                connectionInfo.DatabaseName = _dbInfo.Database ?? "";
-                connectionInfo.UserID = _dbInfo.UserID ?? "sa";
-                connectionInfo.Password = _dbInfo.Password ?? "";
+                connectionInfo.DatabaseName = DBInfo.Database ?? "";
+                connectionInfo.UserID = DBInfo.UserID ?? "sa";
+                connectionInfo.Password = DBInfo.Password ?? "";
 
                 // This covers the main report's tables only. Subreports keep their own log-on, so
                 // the loop below applies the same connection to each subreport found in any

@@ -96,9 +96,9 @@ namespace Calravo.CrystalViewer.Tests
             ICrystalReportViewer viewer = Viewer("PDF", name);
             string message = null;
 
-            Record.Exception(() => Host.CloseWindows(
+            Host.CloseWindows(
                 () => viewer.Export(Host.Report(Host.ReportFolder(), "Missing.rpt")),
-                form => message = message ?? Host.MessageText(form)));
+                form => message = message ?? Host.MessageText(form));
 
             Assert.Contains("Missing.rpt", message);
             Assert.EndsWith(" - Initialize", message);

@@ -53,6 +53,19 @@ namespace Calravo.CrystalViewer.Tests
         }
 
         [Fact]
+        public void ViewerFormWithoutLogOnUsesTheLocalServer()
+        {
+            ViewerForm viewerForm = new ViewerForm();
+            viewerForm.Report.FilePath = Host.ReportFolder();
+            viewerForm.Report.FileName = "Sales.rpt";
+            string page = null;
+
+            Host.CloseWindows(() => viewerForm.ShowDialog(), form => page = page ?? Host.Page(form));
+
+            Assert.Contains("Table Orders: server=(local) database= user=sa location=.dbo.Orders", page);
+        }
+
+        [Fact]
         public void CustomReportIsLoadedBeforeTheOriginal()
         {
             string folder = Host.ReportFolder();

@@ -13,6 +13,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
             string exportFile = string.Format("{0}.csv", _exportFilePath);
 
             _reportDoc.ExportToDisk(ExportFormatType.CharacterSeparatedValues, exportFile);
+            _reportDoc.Close();
             
             ShowMessage(exportFile);
         }

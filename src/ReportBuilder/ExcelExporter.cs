@@ -13,6 +13,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
             string exportFile = string.Format("{0}.xls", _exportFilePath);
 
             _reportDoc.ExportToDisk(ExportFormatType.Excel, exportFile);
+            _reportDoc.Close();
             
             ShowMessage(exportFile);
         }

@@ -29,7 +29,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
         public abstract void Export();
 
         /// <summary>
-        /// On any failure the error is shown and the same exporter is still returned to the caller.
+        /// On any failure the error is shown and null is returned, so the caller exports nothing.
         /// </summary>
         public Exporter InitializeReportData(ParameterModel param, DBModel dbModel)
         {            
@@ -70,7 +70,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
                         // value without double quote in Macro
                         System.Text.StringBuilder sb = new System.Text.StringBuilder();
                         sb.Append(val);
-                        string parameterValue = sb.ToString().Replace("\\", "-").Replace("\"", "-").Replace("/", "-").Replace("//", " - ");
+                        string parameterValue = sb.ToString().Replace("\\", "-").Replace("\"", "-").Replace("//", " - ").Replace("/", "-");
                         debugText = intParameterCount + parameterValue;
                         if (intParameterCount > intMaximum)
                         { break; }
@@ -133,6 +133,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
             {
                 Debug.Print(ex.Message ?? ex.InnerException.Message);
                 MessageBox.Show((ex.Message ?? ex.InnerException.Message) + " - " + debugText);
+                return null;
             }
 
             return this;

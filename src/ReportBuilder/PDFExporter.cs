@@ -12,6 +12,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
             string exportFile = string.Format("{0}.pdf", _exportFilePath);
 
             _reportDoc.ExportToDisk(ExportFormatType.PortableDocFormat, exportFile);
+            _reportDoc.Close();
            
             ShowMessage(exportFile);
         }

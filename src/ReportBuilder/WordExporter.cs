@@ -13,6 +13,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
             string exportFile = string.Format("{0}.doc", _exportFilePath);
 
             _reportDoc.ExportToDisk(ExportFormatType.WordForWindows, exportFile);
+            _reportDoc.Close();
             
             ShowMessage(exportFile);
         }

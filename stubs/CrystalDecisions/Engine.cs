@@ -51,6 +51,12 @@ namespace CrystalDecisions.CrystalReports.Engine
             _loaded = true;
         }
 
+        /// <summary>Releases the loaded report; it must be loaded again before use.</summary>
+        public void Close()
+        {
+            _loaded = false;
+        }
+
         public void SetParameterValue(int index, object value)
         {
             ParameterFields.Values[index] = value;
