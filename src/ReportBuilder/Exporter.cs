@@ -119,7 +119,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
                 }
 
                 // set file path
-                string desktopDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+                string personalDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 // With no name set, the report file name minus its last four characters is used,
                 // so "Sales.rpt" gives "Sales". This assumes a four-character extension.
                 string strExportedFileName = string.IsNullOrEmpty(_exportedFileName) ? param.FileName.Substring(0, param.FileName.Length - 4) : _exportedFileName;
@@ -127,7 +127,7 @@ namespace Calravo.CrystalViewer.ReportBuilder
                 // Exports go to the user's Personal (Documents) folder as name_timestamp. The
                 // timestamp is month, day, year, 12-hour hour, minutes and seconds. Each subclass
                 // appends its own extension.
-                _exportFilePath = String.Format("{0}\\{1}_{2}", desktopDirectory, strExportedFileName, DateTime.Now.ToString("MMddyyyyhhmmss"));
+                _exportFilePath = String.Format("{0}\\{1}_{2}", personalDirectory, strExportedFileName, DateTime.Now.ToString("MMddyyyyhhmmss"));
             }
             catch (Exception ex)
             {
