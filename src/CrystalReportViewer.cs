@@ -16,7 +16,7 @@ namespace Calravo.CrystalViewer
     {
         #region Private Variables
 
-        private bool _showExportReport;
+        private bool _showExportButton;
         private bool _showReportVersionSelection;
         private bool _useDefaultDatabase;
 
@@ -64,7 +64,7 @@ namespace Calravo.CrystalViewer
 
         public void ShowExportButton(bool isShow)
         {
-            _showExportReport = isShow;
+            _showExportButton = isShow;
         }
 
         #endregion
@@ -185,7 +185,7 @@ namespace Calravo.CrystalViewer
             form.Report.ParameterValue = param.ParameterValue;
 
             // Initialize Export Setting
-            form.ShowExportButton = _showExportReport;
+            form.ShowExportButton = _showExportButton;
 
             // Initialize Down-Level  Compatibility
             form.ShowReportVersionSelection = _showReportVersionSelection;
