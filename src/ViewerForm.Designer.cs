@@ -41,7 +41,7 @@ namespace Calravo.CrystalViewer
             this.chkUseOldViewer.TabIndex = 1;
             this.chkUseOldViewer.Text = "Use old viewer";
             this.chkUseOldViewer.UseVisualStyleBackColor = false;
-            this.chkUseOldViewer.CheckedChanged += new System.EventHandler(this.chkUseOldViewer_CheckedChanged_1);
+            this.chkUseOldViewer.CheckedChanged += new System.EventHandler(this.chkUseOldViewer_CheckedChanged);
             // 
             // ViewerForm
             // 

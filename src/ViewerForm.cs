@@ -247,7 +247,7 @@ namespace Calravo.CrystalViewer
         /// Stores the choice per user under HKCU, writing "0" when the old viewer is chosen and "1"
         /// otherwise.
         /// </summary>
-        private void chkUseOldViewer_CheckedChanged_1(object sender, EventArgs e)
+        private void chkUseOldViewer_CheckedChanged(object sender, EventArgs e)
         {
             // Get viewer settings registry, then set registry value
             RegistryKey regKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\VB and VBA Program Settings\CalraVoCRViewerSettings\CRViewer");
